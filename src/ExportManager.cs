@@ -89,8 +89,9 @@ namespace TelegramChatBot.Model
             return Dd;
         }
         /// <summary>
-        /// The header holds the header text of every column, and the number of data lines equals
-        /// the number of selected rows. Nothing is written past the header when no row is selected.
+        /// The header holds the header text of every column, and there is one data line for each
+        /// selected row, written by its grid index, starting from the last entry of SelectedRows.
+        /// Nothing is written past the header when no row is selected.
         /// </summary>
         public static void SaveToCSV(Settings AppSettings, string FileName, DataGridView dgv)
         {
@@ -118,7 +119,7 @@ namespace TelegramChatBot.Model
             System.IO.File.AppendAllText(FileName, retVal);
             for (int i = 0; i < dgv.SelectedRows.Count; i++)
             {
-                string Dd = BuildCSVLine(AppSettings, dgv, i);
+                string Dd = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
                 System.IO.File.AppendAllText(FileName, Dd, enc);
             }
 
@@ -220,7 +221,7 @@ namespace TelegramChatBot.Model
             System.IO.File.AppendAllText(FileName, retVal);
             for (int i = 0; i < dgv.SelectedRows.Count; i++)
             {
-                System.IO.File.AppendAllText(FileName, BuildTxtLine(AppSettings, dgv, i), enc);
+                System.IO.File.AppendAllText(FileName, BuildTxtLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index), enc);
             }
         }
         /// <summary>
@@ -330,7 +331,7 @@ namespace TelegramChatBot.Model
                         {
                             // Convert.ToString returns an empty string for null, so no exception
                             // is needed to produce an empty cell here.
-                            sval = System.Convert.ToString(dgv.Rows[i].Cells[j].Value);
+                            sval = System.Convert.ToString(dgv.Rows[dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index].Cells[j].Value);
                         }
                         catch { }
                         doc.SetCellValue(i + 1, t, sval); t++;
@@ -456,7 +457,7 @@ namespace TelegramChatBot.Model
                         string sval = "";
                         try
                         {
-                            sval = System.Convert.ToString(dgv.Rows[i].Cells[j].Value);
+                            sval = System.Convert.ToString(dgv.Rows[dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index].Cells[j].Value);
                         }
                         catch { }
                         doc.SetCellValue(i + 1, t, sval); t++;
@@ -493,7 +494,7 @@ namespace TelegramChatBot.Model
             System.IO.File.AppendAllText(FileName, retVal);
             for (int i = 0; i < dgv.SelectedRows.Count; i++)
             {
-                System.IO.File.AppendAllText(FileName, BuildTxtLine(AppSettings, dgv, i), enc);
+                System.IO.File.AppendAllText(FileName, BuildTxtLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index), enc);
             }
         }
         /// <summary>
@@ -523,7 +524,7 @@ namespace TelegramChatBot.Model
             System.IO.File.AppendAllText(FileName, retVal);
             for (int i = 0; i < (dgv.SelectedRows.Count); i++)
             {
-                string Dd = BuildCSVLine(AppSettings, dgv, i);
+                string Dd = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
                 System.IO.File.AppendAllText(FileName, Dd, enc);
             }
         }

@@ -99,6 +99,25 @@ namespace TelegramChatBot.Model.Tests
         }
 
         [Fact]
+        public void ExportsOfTheSelectionWriteTheSelectedRows()
+        {
+            string FileName = Path.GetTempFileName();
+            ExportManager.SaveToCSV(new Settings(), FileName, Grid(1, 2));
+            Assert.Equal("Name,Phone" + NL + "Bar,2" + NL + "Deli,3" + NL, File.ReadAllText(FileName));
+            ExportManager.SaveToCSVNew(new Settings(), FileName, GridWithButtons(1, 2));
+            Assert.Equal("Name,Phone" + NL + "Bar,2" + NL + "Deli,3" + NL, File.ReadAllText(FileName));
+            ExportManager.SaveToText(new Settings(), FileName, Grid(1, 2));
+            Assert.Equal("Name\tPhone" + NL + "\"Bar\"\t\"2\"" + NL + "\"Deli\"\t\"3\"" + NL, File.ReadAllText(FileName));
+            ExportManager.SaveToTextNew(new Settings(), FileName, GridWithButtons(1, 2));
+            Assert.Equal("Name\tPhone" + NL + "\"Bar\"\t\"2\"" + NL + "\"Deli\"\t\"3\"" + NL, File.ReadAllText(FileName));
+            string[][] Selection = { new[] { "Name", "Phone" }, new[] { "Bar", "2" }, new[] { "Deli", "3" } };
+            ExportManager.SaveToXLS(new Settings(), FileName, Grid(1, 2));
+            Assert.Equal(Selection, ReadSheet(FileName));
+            ExportManager.SaveToXLSNew(new Settings(), FileName, GridWithButtons(1, 2));
+            Assert.Equal(Selection, ReadSheet(FileName));
+        }
+
+        [Fact]
         public void SaveToCSV_allWritesEachUserWithItsStatus()
         {
             TL.User ann = new TL.User { MainUsername = "ann", ID = 42, access_hash = 7, first_name = "Ann", last_name = "Lee",
