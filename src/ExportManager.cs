@@ -163,7 +163,6 @@ namespace TelegramChatBot.Model
             {
                 for (int i = 0; i < (dgv.SelectedRows.Count); i++)
                 {
-                    string businessname = "";
                     // Counts down through SelectedRows. Example: with 3 selected rows, i = 0
                     // writes SelectedRows[2] and i = 2 writes SelectedRows[0]. Each entry's Index
                     // locates its row in the grid.
@@ -171,26 +170,7 @@ namespace TelegramChatBot.Model
                     System.IO.File.AppendAllText(FileName, Dd, enc);
                     if (saveImage)
                     {
-                        if (dgv.Columns[i].Name == "businessName")
-                        {
-                            businessname = Dd;
-                        }
-                        if (dgv.Columns[i].Name == "Image1" || dgv.Columns[i].Name == "Image2" || dgv.Columns[i].Name == "Image3"
-                            || dgv.Columns[i].Name == "Image4" || dgv.Columns[i].Name == "Image5" || dgv.Columns[i].Name == "Image6"
-                            || dgv.Columns[i].Name == "Image7" || dgv.Columns[i].Name == "Image8" || dgv.Columns[i].Name == "Image9"
-                            || dgv.Columns[i].Name == "Image10")
-                        {
-                            // The folder is named after businessname under imagefoldername.
-                            // businessname is reset to empty at the start of every pass of this
-                            // loop.
-                            string foldername = imagefoldername + "/" + businessname;
-                            if (!Directory.Exists(foldername))
-                            {
-                                Directory.CreateDirectory(foldername);
-                            }
-
-                            SaveImageInLocalFolder(Dd, imagefoldername);
-                        }
+                        SaveRowImages(dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index, imagefoldername);
                     }
                 }
             }
@@ -259,28 +239,11 @@ namespace TelegramChatBot.Model
             {
                 for (int i = 0; i < (dgv.SelectedRows.Count); i++)
                 {
-                    string businessname = "";
                     string Dd = BuildTxtLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
                     System.IO.File.AppendAllText(FileName, Dd, enc);
                     if (saveImage)
                     {
-                        if (dgv.Columns[i].Name == "businessName")
-                        {
-                            businessname = Dd;
-                        }
-                        if (dgv.Columns[i].Name == "Image1" || dgv.Columns[i].Name == "Image2" || dgv.Columns[i].Name == "Image3"
-                            || dgv.Columns[i].Name == "Image4" || dgv.Columns[i].Name == "Image5" || dgv.Columns[i].Name == "Image6"
-                            || dgv.Columns[i].Name == "Image7" || dgv.Columns[i].Name == "Image8" || dgv.Columns[i].Name == "Image9"
-                            || dgv.Columns[i].Name == "Image10")
-                        {
-                            string foldername = imagefoldername + "/" + businessname;
-                            if (!Directory.Exists(foldername))
-                            {
-                                Directory.CreateDirectory(foldername);
-                            }
-
-                            SaveImageInLocalFolder(Dd, imagefoldername);
-                        }
+                        SaveRowImages(dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index, imagefoldername);
                     }
                 }
             }
@@ -570,6 +533,42 @@ namespace TelegramChatBot.Model
                     listval = listval.Replace(System.Environment.NewLine, "") + System.Environment.NewLine;
                 }
                 System.IO.File.AppendAllText(FileName, listval, enc);
+            }
+        }
+        /// <summary>
+        /// The picture step of SaveToCSV_GMAP and SaveToText_GMAP for one grid row, done as
+        /// SaveToXLS_GMAP does it: the businessName cell names the folder under imagefoldername,
+        /// and each Image1 to Image10 cell is downloaded into that folder. A cell that is empty or
+        /// holds no picture address is skipped by the catch.
+        /// </summary>
+        static void SaveRowImages(DataGridView dgv, int RowIndex, string imagefoldername)
+        {
+            string businessname = "";
+            for (int i = 0; i < dgv.Columns.Count; i++)
+            {
+                try
+                {
+                    string sval = dgv.Rows[RowIndex].Cells[i].Value.ToString();
+                    if (dgv.Columns[i].Name == "businessName")
+                    {
+                        businessname = sval;
+                    }
+                    if (dgv.Columns[i].Name == "Image1" || dgv.Columns[i].Name == "Image2" || dgv.Columns[i].Name == "Image3"
+                        || dgv.Columns[i].Name == "Image4" || dgv.Columns[i].Name == "Image5" || dgv.Columns[i].Name == "Image6"
+                        || dgv.Columns[i].Name == "Image7" || dgv.Columns[i].Name == "Image8" || dgv.Columns[i].Name == "Image9"
+                        || dgv.Columns[i].Name == "Image10")
+                    {
+                        // The folder is named after businessname under imagefoldername.
+                        string foldername = imagefoldername + "/" + businessname;
+                        if (!Directory.Exists(foldername))
+                        {
+                            Directory.CreateDirectory(foldername);
+                        }
+
+                        SaveImageInLocalFolder(sval, foldername);
+                    }
+                }
+                catch { }
             }
         }
         /// <summary>

@@ -1,7 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -47,6 +53,105 @@ namespace TelegramChatBot.Model.Tests
                 ISheet sheet = new HSSFWorkbook(Stream).GetSheetAt(0);
                 return Enumerable.Range(0, sheet.LastRowNum + 1)
                     .Select(r => sheet.GetRow(r).Cells.Select(c => c.StringCellValue).ToArray()).ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Answers every HTTP request on a loopback port with a small PNG picture and keeps the
+        /// addresses it was asked for; as a proxy it is asked for whole URLs.
+        /// </summary>
+        sealed class PictureServer : IDisposable
+        {
+            readonly TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
+            public readonly List<string> Requests = new List<string>();
+            public readonly int Port;
+
+            public PictureServer()
+            {
+                Listener.Start();
+                Port = ((IPEndPoint)Listener.LocalEndpoint).Port;
+                new Thread(Serve) { IsBackground = true }.Start();
+            }
+
+            void Serve()
+            {
+                MemoryStream Picture = new MemoryStream();
+                new Bitmap(4, 4).Save(Picture, ImageFormat.Png);
+                byte[] Answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: image/png\r\nContent-Length: "
+                    + Picture.Length + "\r\nConnection: close\r\n\r\n").Concat(Picture.ToArray()).ToArray();
+                try
+                {
+                    while (true)
+                    {
+                        using (TcpClient Client = Listener.AcceptTcpClient())
+                        using (NetworkStream Stream = Client.GetStream())
+                        {
+                            StreamReader Reader = new StreamReader(Stream);
+                            string RequestLine = Reader.ReadLine();
+                            while (!string.IsNullOrEmpty(Reader.ReadLine())) { }
+                            lock (Requests)
+                                Requests.Add(RequestLine.Split(' ')[1]);
+                            Stream.Write(Answer, 0, Answer.Length);
+                        }
+                    }
+                }
+                catch { }
+            }
+
+            public void Dispose()
+            {
+                Listener.Stop();
+            }
+        }
+
+        static bool IsJpeg(string FileName)
+        {
+            byte[] Bytes = File.ReadAllBytes(FileName);
+            return Bytes[0] == 0xFF && Bytes[1] == 0xD8;
+        }
+
+        [Fact]
+        public void SaveImageGoesThroughTheProxy()
+        {
+            using (PictureServer Proxy = new PictureServer())
+            {
+                Program.AppSettings.ProxyServer = "127.0.0.1";
+                Program.AppSettings.ProxyPort = Proxy.Port;
+                string FileName = Path.GetTempFileName();
+                try
+                {
+                    ExportManager.SaveImage("http://pictures.invalid/cafe.png", FileName, ImageFormat.Jpeg);
+                }
+                finally
+                {
+                    Program.AppSettings.ProxyServer = null;
+                }
+                Assert.True(IsJpeg(FileName));
+                Assert.Equal(new[] { "http://pictures.invalid/cafe.png" }, Proxy.Requests);
+            }
+        }
+
+        [Fact]
+        public void GMAPExportsSaveThePicturesOfTheSelectedRows()
+        {
+            Action<Settings, string, DataGridView, bool, string>[] Exports =
+                { ExportManager.SaveToCSV_GMAP, ExportManager.SaveToText_GMAP, ExportManager.SaveToXLS_GMAP };
+            using (PictureServer Server = new PictureServer())
+            {
+                foreach (Action<Settings, string, DataGridView, bool, string> Export in Exports)
+                {
+                    DataGridView dgv = Grid(0, 1);
+                    dgv.Columns.Add("Image1", "Image 1");
+                    dgv.Columns.Add("Image2", "Image 2");
+                    foreach (DataGridViewRow Row in dgv.Rows)
+                        Row.Cells[2].Value = "http://127.0.0.1:" + Server.Port + "/" + Row.Index + ".png";
+                    dgv.Rows[0].Cells[3].Value = "";
+                    string Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+                    Export(new Settings(), Path.Combine(Folder, "export"), dgv, true, Folder);
+                    Assert.True(IsJpeg(Path.Combine(Folder, "Café", "0.png.jpg")));
+                    Assert.True(IsJpeg(Path.Combine(Folder, "Bar", "1.png.jpg")));
+                    Assert.False(Directory.Exists(Path.Combine(Folder, "Deli")));
+                }
             }
         }
 
