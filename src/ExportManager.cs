@@ -305,11 +305,8 @@ namespace TelegramChatBot.Model
             doc.Close();
         }
         /// <summary>
-        /// Spreadsheet export in which each cell of a selected row can also trigger a picture
-        /// download. businessname is reset for every row and set when the businessName column is
-        /// reached. It therefore names the folder only for image columns to the right of
-        /// businessName; image columns to its left save into imagefoldername followed by a bare
-        /// slash.
+        /// Spreadsheet export in which each selected row can also trigger the download of its
+        /// pictures, through SaveRowImages.
         /// </summary>
         public static void SaveToXLS_GMAP(Settings AppSettings, string FileName, DataGridView dgv, bool saveImage, string imagefoldername)
         {
@@ -342,7 +339,6 @@ namespace TelegramChatBot.Model
             {
                 for (int i = 0; i < (dgv.SelectedRows.Count); i++)
                 {
-                    string businessname = "";
                     t = 0;
 
                     for (int j = 0; j < dgv.Columns.Count; j++)
@@ -350,40 +346,14 @@ namespace TelegramChatBot.Model
                         string sval = "";
                         try
                         {
-                            // If the value is null, ToString throws before sval is assigned. That
-                            // skips the name capture and the download, and an empty cell is still
-                            // written below.
                             sval = dgv.Rows[dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index].Cells[j].Value.ToString();
-                            if (dgv.Columns[j].Name == "businessName")
-                            {
-                                businessname = sval;
-                            }
-                            if (saveImage)
-                            {
-                                if (dgv.Columns[j].Name == "Image1" || dgv.Columns[j].Name == "Image2" || dgv.Columns[j].Name == "Image3"
-                            || dgv.Columns[j].Name == "Image4" || dgv.Columns[j].Name == "Image5" || dgv.Columns[j].Name == "Image6"
-                            || dgv.Columns[j].Name == "Image7" || dgv.Columns[j].Name == "Image8" || dgv.Columns[j].Name == "Image9"
-                            || dgv.Columns[j].Name == "Image10")
-                                {
-                                    // Example: imagefoldername C:\pics and business name Cafe give
-                                    // C:\pics/Cafe, and Windows path APIs accept the mixed
-                                    // separators.
-                                    string foldername = imagefoldername + "/" + businessname;
-                                    if (!Directory.Exists(foldername))
-                                    {
-                                        Directory.CreateDirectory(foldername);
-                                    }
-
-                                    // Any failure in the download is swallowed by the catch below,
-                                    // including a value that is not an absolute URI. Because sval
-                                    // was already assigned, it is still written to the sheet.
-                                    SaveImageInLocalFolder(sval, foldername);
-                                }
-
-                            }
                         }
                         catch { }
                         doc.SetCellValue(i + 1, t, sval); t++;
+                    }
+                    if (saveImage)
+                    {
+                        SaveRowImages(dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index, imagefoldername);
                     }
                 }
             }
@@ -536,35 +506,41 @@ namespace TelegramChatBot.Model
             }
         }
         /// <summary>
-        /// The picture step of SaveToCSV_GMAP and SaveToText_GMAP for one grid row, done as
-        /// SaveToXLS_GMAP does it: the businessName cell names the folder under imagefoldername,
-        /// and each Image1 to Image10 cell is downloaded into that folder. A cell that is empty or
-        /// holds no picture address is skipped by the catch.
+        /// The picture step of the _GMAP exports for one grid row. businessname is reset for every
+        /// row and set when the businessName column is reached. It therefore names the folder only
+        /// for image columns to the right of businessName; image columns to its left save into
+        /// imagefoldername followed by a bare slash.
         /// </summary>
         static void SaveRowImages(DataGridView dgv, int RowIndex, string imagefoldername)
         {
             string businessname = "";
-            for (int i = 0; i < dgv.Columns.Count; i++)
+            for (int j = 0; j < dgv.Columns.Count; j++)
             {
                 try
                 {
-                    string sval = dgv.Rows[RowIndex].Cells[i].Value.ToString();
-                    if (dgv.Columns[i].Name == "businessName")
+                    // If the value is null, ToString throws. That skips the name capture and the
+                    // download.
+                    string sval = dgv.Rows[RowIndex].Cells[j].Value.ToString();
+                    if (dgv.Columns[j].Name == "businessName")
                     {
                         businessname = sval;
                     }
-                    if (dgv.Columns[i].Name == "Image1" || dgv.Columns[i].Name == "Image2" || dgv.Columns[i].Name == "Image3"
-                        || dgv.Columns[i].Name == "Image4" || dgv.Columns[i].Name == "Image5" || dgv.Columns[i].Name == "Image6"
-                        || dgv.Columns[i].Name == "Image7" || dgv.Columns[i].Name == "Image8" || dgv.Columns[i].Name == "Image9"
-                        || dgv.Columns[i].Name == "Image10")
+                    if (dgv.Columns[j].Name == "Image1" || dgv.Columns[j].Name == "Image2" || dgv.Columns[j].Name == "Image3"
+                        || dgv.Columns[j].Name == "Image4" || dgv.Columns[j].Name == "Image5" || dgv.Columns[j].Name == "Image6"
+                        || dgv.Columns[j].Name == "Image7" || dgv.Columns[j].Name == "Image8" || dgv.Columns[j].Name == "Image9"
+                        || dgv.Columns[j].Name == "Image10")
                     {
-                        // The folder is named after businessname under imagefoldername.
+                        // Example: imagefoldername C:\pics and business name Cafe give
+                        // C:\pics/Cafe, and Windows path APIs accept the mixed
+                        // separators.
                         string foldername = imagefoldername + "/" + businessname;
                         if (!Directory.Exists(foldername))
                         {
                             Directory.CreateDirectory(foldername);
                         }
 
+                        // Any failure in the download is swallowed by the catch below,
+                        // including a value that is not an absolute URI, such as an empty cell.
                         SaveImageInLocalFolder(sval, foldername);
                     }
                 }
