@@ -4,6 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
+// Windows Forms controls are made on one thread at a time, as in the program.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TelegramChatBot.Model.Tests
 {
     public class LanguagesTests
