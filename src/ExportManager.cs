@@ -89,9 +89,10 @@ namespace TelegramChatBot.Model
             return Dd;
         }
         /// <summary>
-        /// The header holds the header text of every column, and there is one data line for each
-        /// selected row, written by its grid index, starting from the last entry of SelectedRows.
-        /// Nothing is written past the header when no row is selected.
+        /// The header holds the header text of every column that BuildCSVLine writes, leaving out
+        /// button and checkbox columns, and there is one data line for each selected row, written
+        /// by its grid index, starting from the last entry of SelectedRows. Nothing is written past
+        /// the header when no row is selected.
         /// </summary>
         public static void SaveToCSV(Settings AppSettings, string FileName, DataGridView dgv)
         {
@@ -108,6 +109,8 @@ namespace TelegramChatBot.Model
 
             for (int i = 0; i < dgv.Columns.Count; i++)
             {
+                if (dgv.Columns[i] is DataGridViewCheckBoxColumn == true) continue;
+                if (dgv.Columns[i] is DataGridViewButtonColumn == true) continue;
                 retVal += string.Format("{0}{1}", dgv.Columns[i].HeaderText, CSVDelimiters[AppSettings.CSVDelimiter]);
             }
 
@@ -141,6 +144,8 @@ namespace TelegramChatBot.Model
 
             for (int i = 0; i < dgv.Columns.Count; i++)
             {
+                if (dgv.Columns[i] is DataGridViewCheckBoxColumn == true) continue;
+                if (dgv.Columns[i] is DataGridViewButtonColumn == true) continue;
                 retVal += string.Format("{0}{1}", dgv.Columns[i].HeaderText, CSVDelimiters[AppSettings.CSVDelimiter]);
             }
 
@@ -176,9 +181,10 @@ namespace TelegramChatBot.Model
             }
         }
         /// <summary>
-        /// Tab-separated counterpart of SaveToCSV. The header joins every column header with tabs,
-        /// and the data lines come from BuildTxtLine with each value in double quotes. Encoding
-        /// follows CSVEncoding, while CSVDelimiter is not used.
+        /// Tab-separated counterpart of SaveToCSV. The header joins the column headers with tabs,
+        /// leaving out button and checkbox columns as BuildTxtLine does, and the data lines come
+        /// from BuildTxtLine with each value in double quotes. Encoding follows CSVEncoding, while
+        /// CSVDelimiter is not used.
         /// </summary>
         public static void SaveToText(Settings AppSettings, string FileName, DataGridView dgv)
         {
@@ -191,6 +197,8 @@ namespace TelegramChatBot.Model
 
             for (int i = 0; i < dgv.Columns.Count; i++)
             {
+                if (dgv.Columns[i] is DataGridViewCheckBoxColumn == true) continue;
+                if (dgv.Columns[i] is DataGridViewButtonColumn == true) continue;
                 retVal += string.Format("{0}{1}", dgv.Columns[i].HeaderText, "\t");
             }
 
@@ -219,6 +227,8 @@ namespace TelegramChatBot.Model
 
             for (int i = 0; i < dgv.Columns.Count; i++)
             {
+                if (dgv.Columns[i] is DataGridViewCheckBoxColumn == true) continue;
+                if (dgv.Columns[i] is DataGridViewButtonColumn == true) continue;
                 retVal += string.Format("{0}{1}", dgv.Columns[i].HeaderText, "\t");
             }
 

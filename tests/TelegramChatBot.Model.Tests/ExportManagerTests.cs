@@ -172,13 +172,23 @@ namespace TelegramChatBot.Model.Tests
         }
 
         [Fact]
-        public void NewExportsLeaveOutButtonAndCheckboxColumns()
+        public void TextExportsLeaveOutButtonAndCheckboxColumns()
         {
             string FileName = Path.GetTempFileName();
-            ExportManager.SaveToCSVNew(new Settings(), FileName, GridWithButtons(0));
-            Assert.Equal("Name,Phone" + NL + "Café,1" + NL, File.ReadAllText(FileName));
-            ExportManager.SaveToTextNew(new Settings(), FileName, GridWithButtons(0));
-            Assert.Equal("Name\tPhone" + NL + "\"Café\"\t\"1\"" + NL, File.ReadAllText(FileName));
+            Action<Settings, string, DataGridView>[] CSVExports = { ExportManager.SaveToCSV, ExportManager.SaveToCSVNew,
+                (s, f, d) => ExportManager.SaveToCSV_GMAP(s, f, d, false, "") };
+            foreach (Action<Settings, string, DataGridView> Export in CSVExports)
+            {
+                Export(new Settings(), FileName, GridWithButtons(0));
+                Assert.Equal("Name,Phone" + NL + "Café,1" + NL, File.ReadAllText(FileName));
+            }
+            Action<Settings, string, DataGridView>[] TextExports = { ExportManager.SaveToText, ExportManager.SaveToTextNew,
+                (s, f, d) => ExportManager.SaveToText_GMAP(s, f, d, false, "") };
+            foreach (Action<Settings, string, DataGridView> Export in TextExports)
+            {
+                Export(new Settings(), FileName, GridWithButtons(0));
+                Assert.Equal("Name\tPhone" + NL + "\"Café\"\t\"1\"" + NL, File.ReadAllText(FileName));
+            }
         }
 
         [Fact]
