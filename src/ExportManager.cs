@@ -119,7 +119,7 @@ namespace TelegramChatBot.Model
                 // Drops the delimiter that follows the last header.
                 retVal = retVal.Substring(0, retVal.Length - 1) + System.Environment.NewLine;
             }
-            System.IO.File.AppendAllText(FileName, retVal);
+            System.IO.File.AppendAllText(FileName, retVal, enc);
             for (int i = 0; i < dgv.SelectedRows.Count; i++)
             {
                 string Dd = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
@@ -153,7 +153,7 @@ namespace TelegramChatBot.Model
             {
                 retVal = retVal.Substring(0, retVal.Length - 1) + System.Environment.NewLine;
             }
-            System.IO.File.AppendAllText(FileName, retVal);
+            System.IO.File.AppendAllText(FileName, retVal, enc);
             // Nothing selected: every row is exported in grid order, and no pictures are
             // downloaded.
             if (dgv.SelectedRows.Count <= 0)
@@ -206,7 +206,7 @@ namespace TelegramChatBot.Model
             {
                 retVal = retVal.Substring(0, retVal.Length - 1) + System.Environment.NewLine;
             }
-            System.IO.File.AppendAllText(FileName, retVal);
+            System.IO.File.AppendAllText(FileName, retVal, enc);
             for (int i = 0; i < dgv.SelectedRows.Count; i++)
             {
                 System.IO.File.AppendAllText(FileName, BuildTxtLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index), enc);
@@ -236,7 +236,7 @@ namespace TelegramChatBot.Model
             {
                 retVal = retVal.Substring(0, retVal.Length - 1) + System.Environment.NewLine;
             }
-            System.IO.File.AppendAllText(FileName, retVal);
+            System.IO.File.AppendAllText(FileName, retVal, enc);
             // Nothing selected: every row is exported through BuildTxtLine in grid order.
             if (dgv.SelectedRows.Count <= 0)
             {
@@ -434,7 +434,7 @@ namespace TelegramChatBot.Model
             {
                 retVal = retVal.Substring(0, retVal.Length - 1) + System.Environment.NewLine;
             }
-            System.IO.File.AppendAllText(FileName, retVal);
+            System.IO.File.AppendAllText(FileName, retVal, enc);
             for (int i = 0; i < dgv.SelectedRows.Count; i++)
             {
                 System.IO.File.AppendAllText(FileName, BuildTxtLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index), enc);
@@ -464,7 +464,7 @@ namespace TelegramChatBot.Model
             {
                 retVal = retVal.Substring(0, retVal.Length - 1) + System.Environment.NewLine;
             }
-            System.IO.File.AppendAllText(FileName, retVal);
+            System.IO.File.AppendAllText(FileName, retVal, enc);
             for (int i = 0; i < (dgv.SelectedRows.Count); i++)
             {
                 string Dd = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
@@ -490,7 +490,7 @@ namespace TelegramChatBot.Model
             {
                 retVal = retVal + System.Environment.NewLine;
             }
-            System.IO.File.AppendAllText(FileName, retVal);
+            System.IO.File.AppendAllText(FileName, retVal, enc);
             for (int i = 0; i < alluser.Count; i++)
             {
                 string sr1 = Convert.ToString(i + 1);
@@ -598,18 +598,25 @@ namespace TelegramChatBot.Model
                 client.Proxy = proxyObject;
             }
             Stream stream = client.OpenRead(imageUrl);
-            // The Bitmap constructor throws ArgumentException when the stream is not a readable
-            // image, so the save below is never reached.
-            Bitmap bitmap = new Bitmap(stream);
-
-            if (bitmap != null)
+            try
             {
-                bitmap.Save(filename, format);
-            }
+                // The Bitmap constructor throws ArgumentException when the stream is not a readable
+                // image, so the save below is never reached.
+                using (Bitmap bitmap = new Bitmap(stream))
+                {
+                    if (bitmap != null)
+                    {
+                        bitmap.Save(filename, format);
+                    }
+                }
 
-            stream.Flush();
-            stream.Close();
-            client.Dispose();
+                stream.Flush();
+            }
+            finally
+            {
+                stream.Close();
+                client.Dispose();
+            }
         }
     }
 }
