@@ -483,8 +483,7 @@ namespace TelegramChatBot.Model
             if (AppSettings.CSVEncoding == 1) enc = System.Text.Encoding.UTF7;
             if (AppSettings.CSVEncoding == 2) enc = System.Text.Encoding.UTF8;
             System.IO.File.WriteAllText(FileName, string.Empty, enc);
-            string retVal = "";
-            retVal = "sr.no,username,user id,access_hash,name,groupid,group,status";
+            string retVal = "sr.no,username,user id,access_hash,name,groupid,group,status";
 
             if (retVal.Length > 0)
             {
@@ -494,8 +493,8 @@ namespace TelegramChatBot.Model
             for (int i = 0; i < alluser.Count; i++)
             {
                 string sr1 = Convert.ToString(i + 1);
-                string bname = (alluser[i].user).MainUsername;
-                string bid = Convert.ToString((alluser[i].user).ID);
+                string bname = alluser[i].user.MainUsername;
+                string bid = Convert.ToString(alluser[i].user.ID);
                 string bacc = Convert.ToString(alluser[i].user.access_hash);
                 string nam = alluser[i].user.first_name + ' ' + alluser[i].user.last_name;
                 string grpid = alluser[i].groupid;
@@ -570,7 +569,6 @@ namespace TelegramChatBot.Model
             try
             {
                 string file = Path.GetFileName(uri.LocalPath);
-                string ext = Path.GetExtension(uri.LocalPath);
                 SaveImage(val, imagefoldername + "/" + file + ".jpg", ImageFormat.Jpeg);
             }
             catch (Exception)
