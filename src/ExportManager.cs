@@ -35,7 +35,7 @@ namespace TelegramChatBot.Model
         /// </summary>
         public static string BuildCSVLine(Settings AppSettings, DataGridView dgv, int RowIndex)
         {
-            string Dd = "";
+            string Line = "";
             for (int i = 0; i < dgv.Columns.Count; i++)
             {
                 if (dgv.Columns[i] is DataGridViewButtonColumn == true) continue;
@@ -48,17 +48,17 @@ namespace TelegramChatBot.Model
                 catch { }
                 // Example: cells Ann and 12 with CSVDelimiter 0 build "Ann,12," here, and the trim
                 // below turns that into "Ann,12" plus a newline.
-                Dd += string.Format("{0}{1}", Val, CSVDelimiters[AppSettings.CSVDelimiter]);
+                Line += string.Format("{0}{1}", Val, CSVDelimiters[AppSettings.CSVDelimiter]);
             }
 
-            if (Dd.Length > 0)
+            if (Line.Length > 0)
             {
                 // Removes the one-character delimiter left after the last field, strips newlines
                 // inside cell text so the row stays on one line, and adds the line ending. With no
                 // exportable columns the result stays empty.
-                Dd = Dd.Substring(0, Dd.Length - 1).Replace(System.Environment.NewLine, "") + System.Environment.NewLine;
+                Line = Line.Substring(0, Line.Length - 1).Replace(System.Environment.NewLine, "") + System.Environment.NewLine;
             }
-            return Dd;
+            return Line;
         }
         /// <summary>
         /// Walks the row like BuildCSVLine, but wraps each value in double quotes and always
@@ -66,7 +66,7 @@ namespace TelegramChatBot.Model
         /// </summary>
         public static string BuildTxtLine(Settings AppSettings, DataGridView dgv, int RowIndex)
         {
-            string Dd = "";
+            string Line = "";
             for (int i = 0; i < dgv.Columns.Count; i++)
             {
                 if (dgv.Columns[i] is DataGridViewButtonColumn == true) continue;
@@ -79,14 +79,14 @@ namespace TelegramChatBot.Model
                 catch { }
                 // Example: cells Ann and 12 build "Ann"<tab>"12"<tab>, and the trim below drops
                 // the final tab.
-                Dd += string.Format("\"{0}\"{1}", Val, "\t");
+                Line += string.Format("\"{0}\"{1}", Val, "\t");
             }
 
-            if (Dd.Length > 0)
+            if (Line.Length > 0)
             {
-                Dd = Dd.Substring(0, Dd.Length - 1).Replace(System.Environment.NewLine, "") + System.Environment.NewLine;
+                Line = Line.Substring(0, Line.Length - 1).Replace(System.Environment.NewLine, "") + System.Environment.NewLine;
             }
-            return Dd;
+            return Line;
         }
         /// <summary>
         /// The header holds the header text of every column that BuildCSVLine writes, leaving out
@@ -122,8 +122,8 @@ namespace TelegramChatBot.Model
             System.IO.File.AppendAllText(FileName, retVal, enc);
             for (int i = 0; i < dgv.SelectedRows.Count; i++)
             {
-                string Dd = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
-                System.IO.File.AppendAllText(FileName, Dd, enc);
+                string Line = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
+                System.IO.File.AppendAllText(FileName, Line, enc);
             }
 
         }
@@ -160,8 +160,8 @@ namespace TelegramChatBot.Model
             {
                 for (int i = 0; i < (dgv.Rows.Count); i++)
                 {
-                    string Dd = BuildCSVLine(AppSettings, dgv, i);
-                    System.IO.File.AppendAllText(FileName, Dd, enc);
+                    string Line = BuildCSVLine(AppSettings, dgv, i);
+                    System.IO.File.AppendAllText(FileName, Line, enc);
                 }
             }
             else
@@ -171,8 +171,8 @@ namespace TelegramChatBot.Model
                     // Counts down through SelectedRows. Example: with 3 selected rows, i = 0
                     // writes SelectedRows[2] and i = 2 writes SelectedRows[0]. Each entry's Index
                     // locates its row in the grid.
-                    string Dd = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
-                    System.IO.File.AppendAllText(FileName, Dd, enc);
+                    string Line = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
+                    System.IO.File.AppendAllText(FileName, Line, enc);
                     if (saveImage)
                     {
                         SaveRowImages(dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index, imagefoldername);
@@ -249,8 +249,8 @@ namespace TelegramChatBot.Model
             {
                 for (int i = 0; i < (dgv.SelectedRows.Count); i++)
                 {
-                    string Dd = BuildTxtLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
-                    System.IO.File.AppendAllText(FileName, Dd, enc);
+                    string Line = BuildTxtLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
+                    System.IO.File.AppendAllText(FileName, Line, enc);
                     if (saveImage)
                     {
                         SaveRowImages(dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index, imagefoldername);
@@ -467,8 +467,8 @@ namespace TelegramChatBot.Model
             System.IO.File.AppendAllText(FileName, retVal, enc);
             for (int i = 0; i < (dgv.SelectedRows.Count); i++)
             {
-                string Dd = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
-                System.IO.File.AppendAllText(FileName, Dd, enc);
+                string Line = BuildCSVLine(AppSettings, dgv, dgv.SelectedRows[dgv.SelectedRows.Count - 1 - i].Index);
+                System.IO.File.AppendAllText(FileName, Line, enc);
             }
         }
         /// <summary>
