@@ -190,12 +190,12 @@ namespace TelegramChatBot.Model
         /// <summary>
         /// Tab pages are matched by Name against rows whose owner is TabControl.
         /// </summary>
-        public void InittabControl(TabControl dgv)
+        public void InittabControl(TabControl tabControl)
         {
-            foreach (TabPage Col in dgv.TabPages)
+            foreach (TabPage Page in tabControl.TabPages)
                 for (int i = 0; i < FieldsData.Count; i++)
-                    if (FieldsData[i][0] == "TabControl" && Col.Name == FieldsData[i][1])
-                        Col.Text = FieldsData[i][2];
+                    if (FieldsData[i][0] == "TabControl" && Page.Name == FieldsData[i][1])
+                        Page.Text = FieldsData[i][2];
 
         }
 
